@@ -476,6 +476,7 @@ internal sealed class GameManager : MonoBehaviour
 		// to the process, not to each scene.
 		if(isFirstRun)
 		{
+			isFirstRun = false;
 			IncreaseRunCount();
 			StartCoroutine(ShowRatePanel());
 		}

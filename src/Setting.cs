@@ -11,4 +11,5 @@ public static class Setting {
 	
 	public static string advertiseURL = "http://gamecenter.example/advertise/advertise.php";
 	public static string advertiseIMG = "http://gamecenter.example/advertise/img/";
+	public static string topListURL = "http://gamecenter.example/toplist";
 }
