@@ -54,9 +54,11 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Engine.Destroy(obj); }
 
-        public static Object FindObjectOfType(Type type)
+        public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
+
+        public static Object[] FindObjectsOfType(Type type)
         {
-            return Engine.Components().FirstOrDefault(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy);
+            return Engine.Components().Where(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy).ToArray();
         }
     }
 
@@ -254,6 +256,12 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) { position += rotation * translation; }
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+
+        public bool IsChildOf(Transform other)
+        {
+            for (Transform t = this; t != null; t = t.parent) if (t == other) return true;
+            return false;
+        }
 
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
