@@ -21,7 +21,7 @@ internal static partial class Scenes
     {
         GameObject p = Engine.Prefab("Player" + car.name);
         p.tag = "Player";
-        Box(p, 1, 1, 2);
+        Box(p, 1.2f, 1, 2);
         AudioSource motor = Audio(p, "motor", 2f);
         Vehicle(p, car);
         GameObject nitro = Obj("Nitro", p, active: false);
@@ -35,8 +35,8 @@ internal static partial class Scenes
         Clip(crash, "animRespawn", 0.5f);
         Add<RespawnController>(body);
         BoxCollider coins = Box(Obj("CoinsCollider", p, tag: "CoinsCollider"), 1.33f, 1, 3);
-        Box(Obj("SparkLeft", p, -0.75f, tag: "Spark"), 0.3f, 1, 2);
-        Box(Obj("SparkRight", p, 0.75f, tag: "Spark"), 0.3f, 1, 2);
+        Box(Obj("SparkLeft", p, -0.8f, tag: "Spark"), 0.3f, 1, 2);
+        Box(Obj("SparkRight", p, 0.8f, tag: "Spark"), 0.3f, 1, 2);
         Box(Obj("ScoreCollider", p, tag: "Score"), 5, 1, 0.5f);
         ParticleSystem[] sparks = new[] { "LeftSpark", "RightSpark", "LeftSparkBig", "RightSparkBig" }.Select(n => Add<ParticleSystem>(Obj(n, p))).ToArray();
         var controls = Add<PlayerControls>(p, ("nitroGO", nitro), ("accidentAnim", crash), ("coinsCollider", coins), ("shieldGO", shield),
@@ -52,7 +52,7 @@ internal static partial class Scenes
     {
         GameObject t = Engine.Prefab(name);
         t.tag = "Traffic";
-        Box(t, 1, 1, length);
+        Box(t, 1.2f, 1, length);
         Audio(t, "trafficMotor", 2f).loop = true;
         Add<VehicleProperties>(t, ("vehicleType", VehicleProperties.VehicleTypes.Traffic), ("topSpeed", 15), ("isLongVehicle", isLongVehicle));
         GameObject body = Obj("Body", t);
@@ -77,12 +77,12 @@ internal static partial class Scenes
     {
         GameObject r = Engine.Prefab(name);
         r.tag = "Road";
-        Box(r, 6, 1, 30, 15);
+        Box(r, 6, 1, 60, 30);
         Body(r);
         GameObject sign = Obj("TunnelSign", r, active: false);
-        Box(Obj("BarrierLeft", r, -3, tag: "Roadblock"), 0.5f, 1, 30, 15);
-        Box(Obj("BarrierRight", r, 3, tag: "Roadblock"), 0.5f, 1, 30, 15);
-        Add<RoadProperties>(r, ("length", 30), ("creationCount", 8), ("lanesXPosition", Lanes), ("tunnelSign", sign));
+        Box(Obj("BarrierLeft", r, -3, tag: "Roadblock"), 0.5f, 1, 60, 30);
+        Box(Obj("BarrierRight", r, 3, tag: "Roadblock"), 0.5f, 1, 60, 30);
+        Add<RoadProperties>(r, ("length", 60), ("creationCount", 6), ("lanesXPosition", Lanes), ("tunnelSign", sign));
         return r;
     }
 
@@ -232,7 +232,7 @@ internal static partial class Scenes
         Add<CoinsGenerator>(managers, ("coinsArray", coins), ("coinsPositionsArray", new[] { CoinGroup("CoinsLine", 0), CoinGroup("CoinsLeft", -1.6f) }),
             ("coinsParticle", particle));
         Add<PickupGenerator>(managers, ("generationRate", 100), ("magnetGO", magnet));
-        Add<TrafficGenerator>(managers, ("distanceToPlayer", 80f), ("spawnRate", new Vector2(3, 5)), ("trafficMinimumSpeed", 12f),
+        Add<TrafficGenerator>(managers, ("distanceToPlayer", 50f), ("spawnRate", new Vector2(3, 5)), ("trafficMinimumSpeed", 12f),
             ("vehiclesPrefabs", new[] { Traffic("TrafficSedan", false, 2), Traffic("TrafficTruck", true, 4) }));
         Add<RoadGenerator>(managers, ("roadPrefabsArray", new[] { Road("Road1"), Road("Road2"), Road("Road3") }), ("tunnelPrefab", tunnel),
             ("lanePositions", new Vector3(-1.6f, 0, 1.6f)), ("tunnelSpeedUpCollider", speedUpTrigger));
