@@ -123,6 +123,7 @@ internal static partial class Scenes
         GameObject h = hud.gameObject;
         UILabel score = Label("Score", h, "0"), speed = Label("Speed", h, "0"), speedText = Label("SpeedText", h, "km/h"), lives = Label("Lives", h);
         GameObject pause = Button("ButtonPause", h);
+        Add<UIButtonKeyBinding>(pause, ("keyCode", KeyCode.Menu));
         var shieldButton = Button("ButtonShield", h).GetComponent<UIButton>();
         var fogButton = Button("ButtonFog", h).GetComponent<UIButton>();
         UILabel hudFog = Label("HudFogCount", h), hudShield = Label("HudShieldCount", h);

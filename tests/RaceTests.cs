@@ -85,6 +85,7 @@ public sealed class RaceTests
         Assert.Equal(80, InGameUIManager.Instance.MinimumSpeedLabelThreshold);
         Assert.True(Shown("SpeedUpSign"));
 
+        Until(() => Shielded() && TrafficGenerator.Instance.generatedVehicles.Any(v => v.GetComponent<TrafficControls>().SignalAnimation.isPlaying), 60);
         Until(() => Shielded() && roads.ThemeNumber >= 4, 120);
         Assert.True(TrafficGenerator.Instance.GenerateCount >= 3);
         Until(() => Shielded() && RenderSettings.fogEndDistance < 300, 150);
@@ -229,6 +230,19 @@ public sealed class RaceTests
         GameObject obstacle = ObstacleGenerator.Instance.CreatedObstacle;
         Assert.True(obstacle.activeInHierarchy);
         Assert.True(obstacle.transform.position.z > Player.T.position.z);
+
+        GameObject roadblock = ObstacleGenerator.Instance.Obstacles.First(o => o.name == "Roadblock");
+        roadblock.SetActive(true);
+        roadblock.GetComponent<ObstacleProperties>().laneNumber = 0;
+        roadblock.transform.position = new Vector3(-1.6f, 0.1f, Player.T.position.z + 40);
+        TrafficGenerator.Instance.GenerateVehicle();
+        var car = TrafficGenerator.Instance.generatedVehicles.Last().GetComponent<TrafficControls>();
+        car.LaneNumber = 0;
+        car.transform.position = new Vector3(-1.6f, 0, Player.T.position.z + 30);
+        Wait(1);
+        Assert.Equal(1, car.LaneNumber);
+        Assert.True(car.SignalAnimation.IsPlaying("animRightSignal"));
+        Until(() => car.transform.position.x > -1.2f, 3, 0.1f);
     }
 
     [Fact]
@@ -351,7 +365,9 @@ public sealed class RaceTests
 
         Run("click ButtonResume", "wait 1");
         Assert.True(Player.T.position.z > z);
-        Run("click ButtonPause", "wait 1", "key Escape", "wait 1");
+        Run("key Menu", "wait 1");
+        Assert.True(Shown("PauseMenu"));
+        Run("key Escape", "wait 1");
         Assert.False(Shown("PauseMenu"));
         Assert.Equal(1f, Time.timeScale);
 

@@ -201,7 +201,6 @@ public static class NGUITools
 public class Localization : MonoBehaviour
 {
     private static Localization mInstance;
-    private readonly Dictionary<string, string> mDictionary = new Dictionary<string, string>();
     private string mLanguage;
     public TextAsset[] languages;
 
@@ -225,16 +224,8 @@ public class Localization : MonoBehaviour
         {
             TextAsset asset = languages == null ? null : languages.FirstOrDefault(l => l != null && l.name == value);
             if (asset == null) return;
-            mDictionary.Clear();
-            foreach (string line in asset.text.Split('\n'))
-            {
-                int eq = line.IndexOf('=');
-                if (eq > 0) mDictionary[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
-            }
             mLanguage = value;
             PlayerPrefs.SetString("Language", value);
         }
     }
-
-    public string Get(string key) { return mDictionary.TryGetValue(key, out string text) ? text : key; }
 }

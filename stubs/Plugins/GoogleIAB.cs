@@ -21,7 +21,8 @@ public sealed class GoogleSkuInfo
 public static class GoogleIABManager
 {
     public static event Action billingSupportedEvent;
-    public static event Action<string> billingNotSupportedEvent;
+    /// <summary>Never raised: this store always supports billing.</summary>
+    public static event Action<string> billingNotSupportedEvent { add { } remove { } }
     public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
     public static event Action<GooglePurchase> purchaseSucceededEvent;
 

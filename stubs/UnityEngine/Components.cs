@@ -17,7 +17,6 @@ namespace UnityEngine
     {
         internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
         public float length;
-        public bool legacy = true;
 
         public void AddEvent(AnimationEvent evt) { events.Add(evt); }
     }
@@ -130,8 +129,6 @@ namespace UnityEngine
 
     public class Collider : Behaviour
     {
-        public bool isTrigger = true;
-
         internal virtual Bounds WorldBounds()
         {
             return new Bounds { min = transform.position, max = transform.position };

@@ -112,8 +112,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() where T : class { return components.OfType<T>().FirstOrDefault(); }
 
-        public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
-
         public T GetComponentInChildren<T>() where T : class
         {
             if (!activeInHierarchy && !isPrefab) return null;

@@ -40,13 +40,11 @@ namespace UnityEngine
 
         public static Vector3 acceleration;
         public static Vector3 mousePosition;
-        public static float horizontal;
-
-        public static float GetAxis(string axisName) { return axisName == "Horizontal" ? horizontal : 0; }
+        /// <summary>The device has no joystick axes.</summary>
+        public static float GetAxis(string axisName) { return 0; }
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
 
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
@@ -81,7 +79,6 @@ namespace UnityEngine
             mouseHeld = false;
             acceleration = Vector3.zero;
             mousePosition = Vector3.zero;
-            horizontal = 0;
         }
     }
 
@@ -95,7 +92,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { values[key] = value; }
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static void SetString(string key, string value) { values[key] = value; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteAll() { values.Clear(); }
 
         public static void Save()
