@@ -150,8 +150,6 @@ namespace UnityEngine
             return index;
         }
 
-        internal static string SceneName(int index) { return scenes[index].Key; }
-
         internal static AsyncOperation RequestLoad(int index)
         {
             pendingLevel = index;
