@@ -123,7 +123,7 @@ internal static class Commands
         GameObject ui = GameObject.Find("UI Root");
         if (ui != null)
             text.Append("panels: " + string.Join(", ", ui.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name)) + "\n");
-        foreach (UILabel label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Where(l => l.enabled && l.gameObject.activeInHierarchy))
+        foreach (UILabel label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Where(l => l.enabled))
             text.Append("  " + label.name + ": " + label.text + "\n");
         foreach (TextMesh mesh in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)).Cast<TextMesh>())
             text.Append("  " + mesh.name + ": " + mesh.text + "\n");

@@ -15,8 +15,6 @@ internal static class Play
     {
         Engine.Reset();
         PlayerPrefs.DeleteAll();
-        Setting.adShowed = false;
-        GameManager.isFirstRun = true;
         FacebookSceneClient.isPostAfterLogin = false;
         AdMob.Reset();
         GoogleIAB.Reset();
@@ -25,8 +23,7 @@ internal static class Play
         Commands.Server?.ClearScores();
         if (seenAds) PlayerPrefs.SetString("Advertise", "{\"1\":\"1\",\"2\":\"1\"}");
         device?.Invoke();
-        Commands.Launch();
-        Wait(3);
+        Relaunch();
     }
 
     /// <summary>The next launch on the same device: the saved settings stay.</summary>
