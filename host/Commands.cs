@@ -64,7 +64,7 @@ internal static class Commands
                 Application.Quit();
                 return null;
             default:
-                return "unknown command: " + words[0];
+                return "unknown command: " + words[0] + "\n";
         }
     }
 

@@ -10,7 +10,7 @@ internal static class Program
 {
     private static void Main()
     {
-        string prefs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "traffic-racer", "PlayerPrefs.json");
+        string prefs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "traffic-racer", "PlayerPrefs.json");
         PlayerPrefs.UseFile(prefs);
         Engine.Output = Console.WriteLine;
         Commands.Launch();

@@ -87,15 +87,7 @@ namespace UnityEngine
         {
             frameCount++;
             Time.Advance(FrameTime);
-            List<MonoBehaviour> scripts = components.OfType<MonoBehaviour>().Where(m => m.gameObject.InScene).ToList();
-            foreach (MonoBehaviour m in scripts)
-            {
-                if (Live(m) && !m.started)
-                {
-                    m.started = true;
-                    if (Call(m, "Start") is IEnumerator routine) m.StartCoroutine(routine);
-                }
-            }
+            List<MonoBehaviour> scripts = StartNew();
             foreach (MonoBehaviour m in scripts) if (Live(m) && m.started) Call(m, "Update");
             foreach (MonoBehaviour m in scripts)
             {
@@ -112,6 +104,7 @@ namespace UnityEngine
                 }
             }
             foreach (Animation a in SceneComponents<Animation>().ToList()) if (a.enabled && a.gameObject.activeInHierarchy) a.Advance(Time.deltaTime);
+            StartNew();
             Triggers();
             Visibility();
             foreach (MonoBehaviour m in scripts) if (Live(m) && m.started) Call(m, "LateUpdate");
@@ -125,6 +118,20 @@ namespace UnityEngine
                 pendingOperation = null;
             }
             Input.EndFrame();
+        }
+
+        private static List<MonoBehaviour> StartNew()
+        {
+            List<MonoBehaviour> scripts = components.OfType<MonoBehaviour>().Where(m => m.gameObject.InScene).ToList();
+            foreach (MonoBehaviour m in scripts)
+            {
+                if (Live(m) && !m.started)
+                {
+                    m.started = true;
+                    if (Call(m, "Start") is IEnumerator routine) m.StartCoroutine(routine);
+                }
+            }
+            return scripts;
         }
 
         private static bool Live(MonoBehaviour m)
