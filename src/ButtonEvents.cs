@@ -292,12 +292,7 @@ internal sealed class ButtonEvents : MonoBehaviour
 
             // The name is saved even when empty.
             PlayerPrefs.SetString("PlayerName", inputString);
-            // FacebookSceneClient.playerName is only updated when the input is empty, and then it
-            // gets the value just stored.
-            if(inputString == string.Empty)
-            {
-                FacebookSceneClient.playerName = PlayerPrefs.GetString("PlayerName", inputString);
-            }
+            FacebookSceneClient.playerName = PlayerPrefs.GetString("PlayerName", inputString);
         }
     }
 }

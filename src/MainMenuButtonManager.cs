@@ -361,7 +361,7 @@ internal sealed class MainMenuButtonManager : MonoBehaviour
     {
         // The checkbox state is passed straight through, so checked is treated the same way as in
         // Initialize.
-        SoundManager.Instance.SetMusicVolume(this.MusicButton.startsChecked);
+        SoundManager.Instance.SetMusicVolume(this.MusicButton.isChecked);
     }
 
     internal void ButtonEscape()

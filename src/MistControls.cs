@@ -34,7 +34,7 @@ internal sealed class MistControls : MonoBehaviour
         // to 9.
         if ((double) RoadGenerator.Instance.ThemeNumber <= (double) this.lastActivatedThemeNumber + (double) UnityEngine.Random.Range(this.activateRate.x, this.activateRate.y))
             return;
-        // It is started by name so that IncreaseFog can stop it with StopCoroutine("DecreaseFog").
+        // Both fog coroutines are started by name so that each can stop the other.
         this.StartCoroutine("DecreaseFog", (object) 30f);
     }
 
@@ -42,11 +42,13 @@ internal sealed class MistControls : MonoBehaviour
     {
         if (!this.isActive)
             return;
-        this.StartCoroutine(this.IncreaseFog(300f));
+        this.StartCoroutine("IncreaseFog", (object) 300f);
     }
 
     private IEnumerator DecreaseFog(float targetValue)
     {
+        // A clearing still under way is stopped, as IncreaseFog stops the descent.
+        this.StopCoroutine("IncreaseFog");
         this.isActive = true;
         this.lastActivatedThemeNumber = RoadGenerator.Instance.ThemeNumber;
         while (RenderSettings.fogEndDistance > targetValue)
@@ -79,7 +81,7 @@ internal sealed class MistControls : MonoBehaviour
         // Without an available fog power-up, the game pauses for the items screen instead of
         // clearing the fog.
         if (PowerUpControls.Instance.CanUseFog())
-            this.StartCoroutine(this.IncreaseFog(300f));
+            this.StartCoroutine("IncreaseFog", (object) 300f);
         else
             GameManager.Instance.PauseForItems();
     }

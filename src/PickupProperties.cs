@@ -14,23 +14,25 @@ sealed class PickupProperties : MonoBehaviour
 	[SerializeField]
 	private Types type;
 	internal Types Type { get { return type; } set { type = value; } }
-	[SerializeField]
 	internal enum Types { Magnet, None };
 
 	private void OnTriggerEnter( Collider col )
 	{
-		if( col.tag == "Player" )
+		if( col.tag == "Player" && Graphics.activeSelf )
 			StartCoroutine( DoTriggerOperations() );
 	}
 
 	private System.Collections.IEnumerator DoTriggerOperations()
 	{
-		PickupControls.Instance.DoMagnetOperations();
+		if( Type == Types.Magnet )
+			PickupControls.Instance.DoMagnetOperations();
 		Audio.Play();
 		// Hide just the child so this object's AudioSource keeps playing.
 		Graphics.SetActive( false );
 		// Deactivate only after the clip ends; disabling the object earlier would stop the sound.
 		yield return new WaitForSeconds( Audio.clip.length );
 		GO.SetActive( false );
+		// The child shows again when PickupGenerator reuses the object.
+		Graphics.SetActive( true );
 	}
 }

@@ -243,7 +243,7 @@ sealed class PlayerControls : MonoBehaviour
                     }
                     else if (CurrentSpeed < PlayerVehicleProperties.minimumSpeed)
                     {
-                        if (!isMotorSoundDecreaseStart && !SoundManager.Instance.IsSoundFxOff())
+                        if (!isMotorSoundIncreaseStart && !SoundManager.Instance.IsSoundFxOff())
                             StartCoroutine("IncreaseMotorSound");
 
                         if (IsSpeedLaneSpeed)

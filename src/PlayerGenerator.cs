@@ -17,7 +17,7 @@ internal sealed class PlayerGenerator : MonoBehaviour
 		{
 			if (instance != null) return instance;
 			// Reuses a generator already in the scene; a new empty one has no prefab array
-			// assigned.
+			// assigned, so it spawns no player.
 			instance = FindObjectOfType(typeof(PlayerGenerator)) as PlayerGenerator;
 			if (instance != null) return instance;
 			var go = new GameObject("PlayerGenerator");
@@ -45,7 +45,8 @@ internal sealed class PlayerGenerator : MonoBehaviour
 	/// </summary>
 	void Awake()
 	{
-		GeneratePlayer();
+		if (PlayerPrefabsArray != null && PlayerPrefabsArray.Length > 0)
+			GeneratePlayer();
 	}
 
 	//функция генерирует игрока из массива в игровом мире

@@ -95,7 +95,7 @@ public class Popup : MonoBehaviour {
 	}
 	
 	void CheckAdvertise() {
-		PlayerPrefs.SetString("Language", "Turkish");
+		if(PlayerPrefs.GetString("Language", string.Empty) == string.Empty) PlayerPrefs.SetString("Language", "Turkish");
 		WWWForm postForm = new WWWForm();
 		postForm.AddField("game_code", Setting.gameCode);
 		postForm.AddField("version", Setting.gameVersionCode);

@@ -134,7 +134,7 @@ internal sealed class ScoreManager : MonoBehaviour
 				return;
 			
 			float posDifference = Mathf.Abs(PlayerControls.Instance.T.position.x - vehicleXPosition);
-			int score = (int)(Mathf.Abs(posDifference - maxPosDifference) / unitDistance);
+			int score = (int)((maxPosDifference - posDifference) / unitDistance);
 			
 			if(score >= maxTrafficScore)
 				score = maxTrafficScore;

@@ -173,6 +173,7 @@ public sealed class MainMenuTests
         Assert.Equal("Turkish", Localization.instance.currentLanguage);
         Assert.Equal(new[] { "English", "Turkish" }, GameObject.Find("Language").GetComponent<UIPopupList>().items);
         Assert.Equal("CAGRI OZ", PlayerPrefs.GetString("PlayerName"));
+        Assert.Equal("CAGRI OZ", FacebookSceneClient.playerName);
 
         Relaunch();
         Run("click ButtonOptions", "wait 2");
@@ -181,6 +182,10 @@ public sealed class MainMenuTests
         Run("toggle Music");
         Assert.False(SoundManager.Instance.Music.mute);
         Assert.False(SoundManager.Instance.IsMusicOff());
+
+        Run("select Language English");
+        Relaunch();
+        Assert.Equal("English", Localization.instance.currentLanguage);
     }
 
     [Fact]

@@ -158,7 +158,7 @@ public sealed class RaceTests
         Wait(1);
         ScoreManager score = ScoreManager.Instance;
         float x = Player.T.position.x;
-        (float offset, int points, int coins)[] passes = { (0.5f, 0, 0), (2.0f, 40, 0), (2.4f, 10, 0), (1.3f, 100, 10) };
+        (float offset, int points, int coins)[] passes = { (0.5f, 0, 0), (2.0f, 40, 0), (2.4f, 10, 0), (3.5f, 10, 0), (1.3f, 100, 10) };
         foreach ((float offset, int points, int coins) in passes)
         {
             int before = score.Score - (int)(Player.T.position.z / 1.5);
@@ -306,6 +306,9 @@ public sealed class RaceTests
         Wait(9);
         Assert.False(PickupControls.Instance.IsMagnetActive);
         Assert.Equal(new Vector3(1.33f, 1, 3), Player.CoinsCollider.size);
+
+        Until(() => magnet.activeSelf, 60);
+        Assert.True(magnet.transform.FindChild("Graphics").gameObject.activeSelf);
     }
 
     [Fact]

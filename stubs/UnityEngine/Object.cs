@@ -267,7 +267,7 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Enum)]
+    [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class)]
