@@ -90,10 +90,10 @@ sealed class CameraMovement : MonoBehaviour
         CamT.animation.Play();
         TrafficLamp.animation.Play();
 
-        StartCoroutine(WaitInitialAnimtion());
+        StartCoroutine(WaitInitialAnimation());
     }
 
-    System.Collections.IEnumerator WaitInitialAnimtion()
+    System.Collections.IEnumerator WaitInitialAnimation()
     {
         if(isInitialAnimDone) yield break;
 
@@ -102,7 +102,7 @@ sealed class CameraMovement : MonoBehaviour
         yield return new WaitForSeconds(CamT.animation["animGameStart"].length);
         isInitialAnimDone = true;
 
-        GameManager.Instance.PlayHudAnimtion("animHudBringIn");
+        GameManager.Instance.PlayHudAnimation("animHudBringIn");
         TrafficGenerator.Instance.GenerateVehicle();
         GameManager.Instance.IsGameStart = true;
         GameManager.Instance.SetInputControls(true);

@@ -54,7 +54,7 @@ internal sealed class CoinsProperties : MonoBehaviour
 	/// <summary>
 	/// The value is set in the inspector or through this setter; this class never computes it.
 	/// </summary>
-	internal float Lenght
+	internal float Length
 	{
 		get
 		{

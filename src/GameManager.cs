@@ -594,7 +594,7 @@ internal sealed class GameManager : MonoBehaviour
 		// this run.
 		SetGameOverMenuLabels();
 		GameOverMenu.SetActive(true);
-		PlayHudAnimtion("animHudDismiss");
+		PlayHudAnimation("animHudDismiss");
 		PlayerControls.Instance.audio.mute = true;
 		InGameUIManager.Instance.RoadWarnings.SetActive(false);
 
@@ -611,7 +611,7 @@ internal sealed class GameManager : MonoBehaviour
 		SetInputControls(false, OpenedMenu.Pause);
 		BlackMenuOverlay.SetActive(true);
 		IsGamePaused = true;
-		PlayHudAnimtion("animHudDismiss");
+		PlayHudAnimation("animHudDismiss");
 		PauseMenu.SetActive(true);
 		PlayerControls.Instance.audio.mute = true;
 		PlayerControls.Instance.StopAllMotorSounds();
@@ -627,7 +627,7 @@ internal sealed class GameManager : MonoBehaviour
 		SetInputControls(false, OpenedMenu.PowerupMoreCoins);
         BlackMenuOverlay.SetActive(true);
 		IsGamePaused = true;
-		PlayHudAnimtion("animHudDismiss");
+		PlayHudAnimation("animHudDismiss");
 		ItemsMenu.SetActive(true);
 		PlayerControls.Instance.audio.mute = true;
 		PlayerControls.Instance.StopAllMotorSounds();
@@ -639,7 +639,7 @@ internal sealed class GameManager : MonoBehaviour
 	{
 		BlackMenuOverlay.SetActive(false);
 		Time.timeScale = 1;
-		PlayHudAnimtion("animHudBringIn");
+		PlayHudAnimation("animHudBringIn");
 		ItemsMenu.gameObject.SetActive(false);
 		IsGamePaused = false;
 		PlayerControls.Instance.audio.mute = false;
@@ -654,7 +654,7 @@ internal sealed class GameManager : MonoBehaviour
 	{        
 		BlackMenuOverlay.SetActive(false);
 		Time.timeScale = 1;
-		PlayHudAnimtion("animHudBringIn");
+		PlayHudAnimation("animHudBringIn");
 		PauseMenu.gameObject.SetActive(false);
 		IsGamePaused = false;
 		PlayerControls.Instance.audio.mute = false;
@@ -686,7 +686,7 @@ internal sealed class GameManager : MonoBehaviour
 		CoinsLabel.text = PurchaseControls.Instance.CollectedCoins.ToString();
 	}
 	
-	internal void PlayHudAnimtion(string animName)
+	internal void PlayHudAnimation(string animName)
 	{
 		UiAnimation.Play(animName);
 	}

@@ -287,7 +287,7 @@ internal sealed class MainMenuButtonManager : MonoBehaviour
 
     internal void ButtonHighscore()
     {
-        ScoreManager.Instance.ResfreshBestScoreLabel();
+        ScoreManager.Instance.RefreshBestScoreLabel();
         this.PlayMenuAnim.Play("animPlayDismissForHighscore");
         GameManager.Instance.SetInputControls(false, GameManager.OpenedMenu.Highscores);
     }

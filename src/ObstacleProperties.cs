@@ -112,7 +112,7 @@ public sealed class ObstacleProperties : MonoBehaviour
     private void OnTriggerEnter(Collider col)
     {
         // Contact is ignored while shielded, respawn-protected or respawning.
-        if (!(col.tag == "Player") || PlayerControls.Instance.IsShielProtection || (PlayerControls.Instance.IsRespawnProtection || PlayerControls.Instance.IsRespawn))
+        if (!(col.tag == "Player") || PlayerControls.Instance.IsShieldProtection || (PlayerControls.Instance.IsRespawnProtection || PlayerControls.Instance.IsRespawn))
             return;
         this.DoTriggerEnterOperations();
     }
@@ -148,7 +148,7 @@ public sealed class ObstacleProperties : MonoBehaviour
             case ObstacleProperties.ObstacleTypes.LaneNarrowing:
                 // Roadblocks and lane narrowing cost a life instead of changing speed. The crash
                 // sound plays only when sound effects are on.
-                PlayerControls.Instance.HittetObstacleLaneNumber = this.laneNumber;
+                PlayerControls.Instance.HittedObstacleLaneNumber = this.laneNumber;
                 PlayerControls.Instance.ReduceLife("Obstacle");
                 if (SoundManager.Instance.IsSoundFxOff())
                     break;

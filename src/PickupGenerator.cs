@@ -68,18 +68,18 @@ internal sealed class PickupGenerator : MonoBehaviour
     {
         // Picks one of three lanes, so LanePositions needs at least three entries.
         int index = UnityEngine.Random.Range(0, 3);
-        float num1 = RoadGenerator.Instance.LanePositions[index];
-        float num2;
+        float xPosition = RoadGenerator.Instance.LanePositions[index];
+        float zPosition;
         if (isMagnet)
         {
             // The magnet is placed 10 to 34 units before the given z, because the int Range
             // excludes 35.
-            num2 = magnetZPos - (float) UnityEngine.Random.Range(10, 35);
+            zPosition = magnetZPos - (float) UnityEngine.Random.Range(10, 35);
         }
         else
         {
-            num2 = PlayerControls.Instance.T.position.z + TrafficGenerator.Instance.DistanceToPlayer;
+            zPosition = PlayerControls.Instance.T.position.z + TrafficGenerator.Instance.DistanceToPlayer;
         }
-        return new Vector3(num1, 0.05f, num2);
+        return new Vector3(xPosition, 0.05f, zPosition);
     }
 }

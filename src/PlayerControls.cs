@@ -88,7 +88,7 @@ sealed class PlayerControls : MonoBehaviour
     internal bool IsInTunnel { get { return isInTunnel; } set { isInTunnel = value; } }
     internal bool IsAccidentDone { get { return isAccidentDone; } set { isAccidentDone = value; } }
     internal bool CanUseNitro { get { return canUseNitro; } set { canUseNitro = value; } }
-    internal int HittetObstacleLaneNumber { get { return hittedObstacleLaneNumber; } set { hittedObstacleLaneNumber = value; } }
+    internal int HittedObstacleLaneNumber { get { return hittedObstacleLaneNumber; } set { hittedObstacleLaneNumber = value; } }
     internal float CurrentSpeed { get { return currentSpeed; } set { currentSpeed = value; } }
     internal float SpeedMultiplier { get { return speedMultiplier; } set { speedMultiplier = value; } }
     internal bool IsNitroEffectDone { get { return isNitroEffectDone; } set { isNitroEffectDone = value; } }
@@ -96,7 +96,7 @@ sealed class PlayerControls : MonoBehaviour
     internal Vector3 TriggeredVehiclePos { get { return triggeredVehiclePos; } set { triggeredVehiclePos = value; } }
     internal VehicleProperties TrafficVehicleProperties { get { return trafficVehicleProperties; } set { trafficVehicleProperties = value; } }
     internal string TriggeredObstacleName { get { return triggeredObstacleName; } set { triggeredObstacleName = value; } }
-    internal bool IsShielProtection { get { return isShieldProtection; } set { isShieldProtection = value; } }
+    internal bool IsShieldProtection { get { return isShieldProtection; } set { isShieldProtection = value; } }
 
     void Start()
     {
@@ -301,11 +301,11 @@ sealed class PlayerControls : MonoBehaviour
         if (PowerUpControls.Instance.CanUseShield())
         {
             ShieldGO.SetActive(true);
-            IsShielProtection = true;
+            IsShieldProtection = true;
             PowerUpControls.Instance.ShieldButton.isEnabled = false;
             yield return new WaitForSeconds(rotateSpeed);
             ShieldGO.SetActive(false);
-            IsShielProtection = false;
+            IsShieldProtection = false;
             PowerUpControls.Instance.ShieldButton.isEnabled = true;
         }
         else
@@ -518,10 +518,10 @@ sealed class PlayerControls : MonoBehaviour
 
     private float TargetPosition()
     {
-        if (HittetObstacleLaneNumber < currentRoadProperties.lanesXPosition.Length - 1)
-            return currentRoadProperties.lanesXPosition[HittetObstacleLaneNumber + 1];
+        if (HittedObstacleLaneNumber < currentRoadProperties.lanesXPosition.Length - 1)
+            return currentRoadProperties.lanesXPosition[HittedObstacleLaneNumber + 1];
         
-        return currentRoadProperties.lanesXPosition[HittetObstacleLaneNumber - 1];
+        return currentRoadProperties.lanesXPosition[HittedObstacleLaneNumber - 1];
     }
 
     internal void IncreaseBaseSpeed()
@@ -572,9 +572,9 @@ sealed class PlayerControls : MonoBehaviour
             CanUseNitro = true;
     }
 
-    internal void IncreaseSpecialPowerSpeed(float speedIncreseTime)
+    internal void IncreaseSpecialPowerSpeed(float speedIncreaseTime)
     {
-        if (Time.time <= passedTime + speedIncreseTime)
+        if (Time.time <= passedTime + speedIncreaseTime)
             return;
 
         CurrentSpeed++;

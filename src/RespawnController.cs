@@ -67,7 +67,7 @@ internal sealed class RespawnController : MonoBehaviour
 		InGameUIManager.Instance.LifeCountLabel.text = "x " + ParentT.GetComponent<VehicleProperties>().lifeCount;
 		
 		GameManager.Instance.GameOverMenu.SetActive(false);
-		GameManager.Instance.PlayHudAnimtion("animHudBringIn");
+		GameManager.Instance.PlayHudAnimation("animHudBringIn");
 		SetRespawnStatus();
 		GameManager.Instance.IsGameOver = false;
 		PlayerControls.Instance.audio.mute = false;

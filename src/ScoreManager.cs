@@ -113,7 +113,7 @@ internal sealed class ScoreManager : MonoBehaviour
 		ScoreLabel.text = Score.ToString();
 	}
 
-	internal void ResfreshBestScoreLabel()
+	internal void RefreshBestScoreLabel()
 	{
 		BestScoreLabel.text = BestScore.ToString();
 	}

@@ -462,7 +462,7 @@ internal sealed class TrafficControls : MonoBehaviour
 			// isTriggeredWithPlayer makes the collision count once, and SetTrigger also sets it
 			// whenever the player already has an accident, so other vehicles do not start a second
 			// one.
-			if (col.tag == "Player" && !PlayerControls.Instance.IsShielProtection && !this.isTriggeredWithPlayer) {
+			if (col.tag == "Player" && !PlayerControls.Instance.IsShieldProtection && !this.isTriggeredWithPlayer) {
 				this.CurrentActionState = ActionStates.Accident;
 				PlayerControls.Instance.TriggeredVehiclePos = this.T.position;
 				PlayerControls.Instance.TrafficVehicleProperties = this.vehicleProperties;
@@ -504,18 +504,18 @@ internal sealed class TrafficControls : MonoBehaviour
 		if (PlayerControls.Instance.IsRespawnProtection || PlayerControls.Instance.IsRespawn) {
 			return;
 		}
-		PlayerControls.Instance.HittetObstacleLaneNumber = this.LaneNumber;
+		PlayerControls.Instance.HittedObstacleLaneNumber = this.LaneNumber;
 		PlayerControls.Instance.ReduceLife (null);
 		
-		if (!this.AccidentAnimation.IsPlaying (this.AccidenAnimation ())) {
-			this.AccidentAnimation.Play (this.AccidenAnimation ());
+		if (!this.AccidentAnimation.IsPlaying (this.AccidentAnimationName ())) {
+			this.AccidentAnimation.Play (this.AccidentAnimationName ());
 			this.LeftSignalRenderer.enabled = false;
 			this.RightSignalRenderer.enabled = false;
 			this.audio.mute = true;
 		}
 	}
 
-	string AccidenAnimation ()
+	string AccidentAnimationName ()
 	{
 		if (this.vehicleProperties.isLongVehicle) {
 			return "animPowerfulHit3";	

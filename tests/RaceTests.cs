@@ -99,7 +99,7 @@ public sealed class RaceTests
     /// <summary>Keeps a shield up, so that traffic can't end a long drive.</summary>
     private static bool Shielded()
     {
-        if (!Player.IsShielProtection) Click("ButtonShield");
+        if (!Player.IsShieldProtection) Click("ButtonShield");
         return true;
     }
 
@@ -323,12 +323,12 @@ public sealed class RaceTests
         Race();
         Wait(1);
         Run("click ButtonShield");
-        Assert.True(Player.IsShielProtection);
+        Assert.True(Player.IsShieldProtection);
         Assert.True(Player.ShieldGO.activeSelf);
         Assert.False(Enabled("ButtonShield"));
         Assert.Equal("0", Label("HudShieldCount"));
         Wait(10.1f);
-        Assert.False(Player.IsShielProtection);
+        Assert.False(Player.IsShieldProtection);
         Assert.True(Enabled("ButtonShield"));
 
         RenderSettings.fogEndDistance = 100;
