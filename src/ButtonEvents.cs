@@ -292,7 +292,7 @@ internal sealed class ButtonEvents : MonoBehaviour
 
             // The name is saved even when empty.
             PlayerPrefs.SetString("PlayerName", inputString);
-            FacebookSceneClient.playerName = PlayerPrefs.GetString("PlayerName", inputString);
+            FacebookSceneClient.playerName = inputString;
         }
     }
 }

@@ -32,17 +32,17 @@ internal sealed class MistControls : MonoBehaviour
         // Mist starts only when the theme number passes the last mist theme plus a random gap
         // drawn from activateRate. For example, last theme 4 with rate (2,5) needs a theme above 6
         // to 9.
-        if ((double) RoadGenerator.Instance.ThemeNumber <= (double) this.lastActivatedThemeNumber + (double) UnityEngine.Random.Range(this.activateRate.x, this.activateRate.y))
+        if (RoadGenerator.Instance.ThemeNumber <= this.lastActivatedThemeNumber + UnityEngine.Random.Range(this.activateRate.x, this.activateRate.y))
             return;
         // Both fog coroutines are started by name so that each can stop the other.
-        this.StartCoroutine("DecreaseFog", (object) 30f);
+        this.StartCoroutine("DecreaseFog", 30f);
     }
 
     internal void DeactivateMist()
     {
         if (!this.isActive)
             return;
-        this.StartCoroutine("IncreaseFog", (object) 300f);
+        this.StartCoroutine("IncreaseFog", 300f);
     }
 
     private IEnumerator DecreaseFog(float targetValue)
@@ -81,16 +81,16 @@ internal sealed class MistControls : MonoBehaviour
         // Without an available fog power-up, the game pauses for the items screen instead of
         // clearing the fog.
         if (PowerUpControls.Instance.CanUseFog())
-            this.StartCoroutine("IncreaseFog", (object) 300f);
+            this.StartCoroutine("IncreaseFog", 300f);
         else
             GameManager.Instance.PauseForItems();
     }
 
     private void SetActivateRate()
     {
-        if ((double) this.activateRate.x > (double) this.minimumActivateRate.x)
+        if (this.activateRate.x > this.minimumActivateRate.x)
             --this.activateRate.x;
-        if ((double) this.activateRate.y <= (double) this.minimumActivateRate.y)
+        if (this.activateRate.y <= this.minimumActivateRate.y)
             return;
         --this.activateRate.y;
     }

@@ -147,7 +147,7 @@ internal sealed class ObstacleGenerator : MonoBehaviour
         // GameObject.Find sees only active objects. If no active "Obstacles" object exists, a new
         // one is created.
         GameObject gameObject = GameObject.Find("Obstacles");
-        if ((UnityEngine.Object) gameObject != (UnityEngine.Object) null)
+        if (gameObject != null)
             return gameObject.transform;
         return new GameObject("Obstacles").transform;
     }
@@ -155,7 +155,7 @@ internal sealed class ObstacleGenerator : MonoBehaviour
     internal void DestroyObstacle()
     {
         // Does nothing before the first obstacle has been placed.
-        if ((UnityEngine.Object) this.CreatedObstacle == (UnityEngine.Object) null)
+        if (this.CreatedObstacle == null)
             return;
         this.CreatedObstacle.SetActive(false);
         this.IsObstacleCreate = false;

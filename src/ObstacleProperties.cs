@@ -103,7 +103,7 @@ public sealed class ObstacleProperties : MonoBehaviour
     {
         // The obstacle is retired once its far end (z + length) falls behind the camera, which
         // also lets the generator place another.
-        if ((double) this.T.position.z + (double) this.length >= (double) CameraMovement.Instance.CamT.position.z)
+        if (this.T.position.z + this.length >= CameraMovement.Instance.CamT.position.z)
             return;
         this.GO.SetActive(false);
         ObstacleGenerator.Instance.IsObstacleCreate = false;
@@ -177,21 +177,19 @@ public sealed class ObstacleProperties : MonoBehaviour
     {
         // The rate grows with the level. For example, level 3 with speedIncreaseRate 2 and
         // speedUpValue 5 gives 11.
-        float num = (float) GameManager.Instance.LevelNumber * this.speedIncreaseRate + (float) this.speedUpValue;
-        return num;
+        return GameManager.Instance.LevelNumber * this.speedIncreaseRate + this.speedUpValue;
     }
 
     private float SlowDownRate()
     {
-        float num = (float) GameManager.Instance.LevelNumber * this.speedDecreaseRate + (float) this.slowDownValue;
-        return num;
+        return GameManager.Instance.LevelNumber * this.speedDecreaseRate + this.slowDownValue;
     }
 
     private void SpeedUpPlayer(float speedValue, float speedTime)
     {
         // Speed keeps rising while it is less than baseline + rate + 0.5. For example, a baseline
         // of 40 and rate 11 rise until 51.5.
-        if ((double) PlayerControls.Instance.CurrentSpeed - ((double) this.playerTriggeredSpeed + (double) speedValue) >= 0.5)
+        if (PlayerControls.Instance.CurrentSpeed - (this.playerTriggeredSpeed + speedValue) >= 0.5f)
             return;
         PlayerControls.Instance.IncreaseSpecialPowerSpeed(speedTime);
     }
@@ -200,7 +198,7 @@ public sealed class ObstacleProperties : MonoBehaviour
     {
         // Speed keeps falling while it is more than baseline − rate + 0.5. For example, a baseline
         // of 40 and rate 11 fall until 29.5.
-        if ((double) PlayerControls.Instance.CurrentSpeed - ((double) this.playerTriggeredSpeed - (double) speedValue) <= 0.5)
+        if (PlayerControls.Instance.CurrentSpeed - (this.playerTriggeredSpeed - speedValue) <= 0.5f)
             return;
         PlayerControls.Instance.DecreaseSpecialPowerSpeed(speedTime);
     }

@@ -74,7 +74,7 @@ internal sealed class PickupGenerator : MonoBehaviour
         {
             // The magnet is placed 10 to 34 units before the given z, because the int Range
             // excludes 35.
-            zPosition = magnetZPos - (float) UnityEngine.Random.Range(10, 35);
+            zPosition = magnetZPos - UnityEngine.Random.Range(10, 35);
         }
         else
         {

@@ -297,7 +297,7 @@ internal sealed class TrafficControls : MonoBehaviour
 
 	void MoveForward ()
 	{
-		this.T.position += this.T.forward * (float)this.vehicleProperties.topSpeed * Time.deltaTime;
+		this.T.position += this.T.forward * this.vehicleProperties.topSpeed * Time.deltaTime;
 	}
 
 	void ChangeLane ()

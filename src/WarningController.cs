@@ -93,7 +93,7 @@ internal sealed class WarningController : MonoBehaviour
             this.StartWarnings();
         // The sign is hidden on the first frame after the animation length has elapsed since it
         // started. For example, a 1.5 s clip started at time 10 hides after 11.5.
-        if ((double) this.Animation["animWarning"].length + (double) this.passedTime >= (double) Time.time || !this.isAnimationBegin)
+        if (this.Animation["animWarning"].length + this.passedTime >= Time.time || !this.isAnimationBegin)
             return;
         this.WarningLabel.enabled = false;
         this.isAnimationBegin = false;
