@@ -6,7 +6,7 @@ internal sealed class ScoreManager : MonoBehaviour
 	private const int maxTrafficScore = 100;
 	private const float minPosDifference = 1.4f;
 	private const float maxPosDifference = 2.4f;
-	private const float unitDistance = 0.010000002f;
+	private const float unitDistance = (maxPosDifference - minPosDifference) / maxTrafficScore;
 	
 	private static ScoreManager instance;
 	

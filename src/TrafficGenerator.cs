@@ -432,8 +432,8 @@ internal sealed class TrafficGenerator : MonoBehaviour
             // The lower bound is only reduced while it exceeds 0.2, so it stays above zero.
             if (this.SpawnRate.x > TrafficGenerator.spawnRateModifier)
                 this.SpawnRate -= new Vector2(TrafficGenerator.spawnRateModifier, TrafficGenerator.spawnRateModifier);
-            // Caps groups at the value 3.
-            if (this.generateCount < 3)
+            // Caps the count at maxVehicleCount.
+            if (this.generateCount < maxVehicleCount)
                 this.generateCount++;
         }
     }
